@@ -164,6 +164,8 @@ namespace Altetro
         /// </summary>
         public static Dictionary<string, string> Domain = new Dictionary<string, string>
             {
+                {"SI", "SMALLINT"},
+                {"VC", "VARCHAR(100)"},
                 {"vcKorisnik", "VARCHAR:20"},
                 {"vcLozinka", "NCHAR:20"},
                 {"vcLozinkaTvrta", "NCHAR:4"},
