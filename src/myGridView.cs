@@ -100,7 +100,9 @@ namespace Altetro
             // the grid's own handling below.
             bool skip_key = false;
             // process any special cases in the parent
-            if (ColKeyDown != null)
+            // A key that the grid handed to its editor has reached ColKeyDown there already.
+            if (passedKey != null) skip_key = passedKey.SuppressKeyPress;
+            else if (ColKeyDown != null)
                 {
                 ColKeyDown(this, e);
                 skip_key = e.SuppressKeyPress;
@@ -112,6 +114,9 @@ namespace Altetro
             if (e.KeyCode == Keys.Return)
                 {
                 // Inside the grid, Enter moves one cell right, the way Tab does, rather than down.
+                // Under Mono an editor's keys come through here too, and Enter from an editor moves
+                // down, as ProcessDialogKey does.
+                if (EditingControl != null) return ProcessDownKey(e.KeyData);
                 return ProcessRightKey(e.KeyData);
                 }
             if (e.KeyCode == Keys.Next && ExitTo != null)
@@ -131,6 +136,9 @@ namespace Altetro
         /// <param name="col">number of colomns to skip</param>
         public void SkipCol(int col)
             {
+            // The edit is committed first, as the first Tab would do; under Mono a Tab sent to an
+            // open editor drops the Tabs after it.
+            EndEdit();
             // Positive counts move right with Tab; zero or negative counts move left with
             // Shift+Tab, so SkipCol(0) sends nothing.
             if (col > 0)
@@ -471,7 +479,27 @@ namespace Altetro
             }
         void ChildKeyDown(object sender, KeyEventArgs e)
             {
+            if (passing) passedKey = e;
             if (ColKeyDown != null) ColKeyDown(this, e);
+            }
+        bool passing;
+        KeyEventArgs passedKey;
+        /// <summary>
+        /// Under Mono the grid hands each key to its editor, then handles the key itself; the
+        /// editor's key is kept so that ColKeyDown is raised once.
+        /// </summary>
+        protected override bool ProcessKeyEventArgs(ref Message m)
+            {
+            passing = true;
+            try
+                {
+                return base.ProcessKeyEventArgs(ref m);
+                }
+            finally
+                {
+                passing = false;
+                passedKey = null;
+                }
             }
         #endregion
         #region SumEditBox

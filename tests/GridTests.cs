@@ -20,7 +20,6 @@ public class GridTests : IDisposable
         grid.Dock = DockStyle.Fill;
         form.Controls.Add(grid);
         grid.DataSource = new DataView(table);
-        form.Show();
         }
 
     public void Dispose() { form.Dispose(); }
@@ -28,6 +27,7 @@ public class GridTests : IDisposable
     [Fact]
     public void ColArrayBuildsTypedColumns()
         {
+        form.Show();
         grid.ColArray = new[] { "Opis|0|150|Opis", "Tip|1|100|Tip", "Placeno|1|60|Plaćeno", "DatRac|1|100|Datum", "ZaIznos|2|100|Iznos|T" };
         Assert.Equal(5, grid.Columns.Count);
         Assert.IsType<DataGridViewTextBoxColumn>(grid.Columns[0]);
@@ -41,5 +41,53 @@ public class GridTests : IDisposable
         Assert.Equal(DataGridViewContentAlignment.MiddleRight, grid.Columns[4].DefaultCellStyle.Alignment);
         Assert.Equal(150, grid.Columns[0].Width);
         Assert.Equal(20 + 150 + 100 + 60 + 100 + 100, grid.gridWidth);
+        }
+
+    [Fact]
+    public void KeysMoveAndReachColKeyDownFirst()
+        {
+        var button = new Button { Dock = DockStyle.Bottom };
+        form.Controls.Add(button);
+        grid.ExitTo = button;
+        grid.ReadOnly = false;
+        var keys = new System.Collections.Generic.List<Keys>();
+        bool suppress = false;
+        grid.ColKeyDown += (s, e) => { keys.Add(e.KeyCode); e.SuppressKeyPress = suppress; };
+        grid.ColArray = new[] { "Opis|0|150|Opis", "Kod|1|60|Kod", "ZaIznos|2|100|Iznos" };
+        Ui.Run(form,
+            () => { grid.Focus(); grid.CurrentCell = grid[0, 0]; },
+            () => Ui.Key(form, "x Return"),
+            () =>
+                {
+                // Enter in an editor commits and moves down
+                Assert.Equal("x", table.Rows[0]["Opis"]);
+                Assert.Equal(new[] { 0, 1 }, new[] { grid.CurrentCell.ColumnIndex, grid.CurrentCell.RowIndex });
+                grid.SkipCol(2);
+                },
+            () =>
+                {
+                Assert.Equal(2, grid.CurrentCell.ColumnIndex);
+                grid.ReadOnly = true;
+                grid.CurrentCell = grid[0, 1];
+                suppress = true;
+                Ui.Key(form, "Return");
+                },
+            () =>
+                {
+                Assert.Equal(0, grid.CurrentCell.ColumnIndex);
+                suppress = false;
+                Ui.Key(form, "Return");
+                },
+            () =>
+                {
+                // Enter in the grid moves right
+                Assert.Equal(1, grid.CurrentCell.ColumnIndex);
+                Ui.Key(form, "Next");
+                },
+            () =>
+                {
+                Assert.True(button.Focused);
+                Assert.Equal(new[] { Keys.X, Keys.Return, Keys.Tab, Keys.Tab, Keys.Return, Keys.Return, Keys.Next }, keys.ToArray());
+                });
         }
     }
