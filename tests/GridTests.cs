@@ -13,10 +13,10 @@ public class GridTests : IDisposable
     public GridTests()
         {
         Data.AddTableColumns(table, new[] { "Opis |VARCHAR(30)|Opis", "Tip |SMALLINT|Tip", "Placeno |BOOLEAN|Plaćeno",
-            "DatRac |DATE|Datum", "ZaIznos |DOUBLE|Iznos", "SZaIznos |DOUBLE|Ukupno", "Kod |CHAR(3)|Kod" });
+            "DatRac |DATE|Datum", "ZaIznos |DOUBLE|Iznos", "SZaIznos |DOUBLE|Ukupno", "Kod |CHAR(3)|Kod", "Stamp |TIMESTAMP|Upisano" });
         table.Columns["Tip"].ExtendedProperties[Const.ExtPropEnum] = new[] { "Gotovina", "Virman" };
-        table.Rows.Add("Prvi", (short)1, true, new DateTime(2025, 1, 2), 10.5, 0.0, "A");
-        table.Rows.Add("Drugi", (short)0, false, new DateTime(2025, 1, 3), 4.5, 0.0, "B");
+        table.Rows.Add("Prvi", (short)1, true, new DateTime(2025, 1, 2), 10.5, 0.0, "A", DateTime.Now);
+        table.Rows.Add("Drugi", (short)0, false, new DateTime(2025, 1, 3), 4.5, 0.0, "B", DateTime.Now);
         grid.Dock = DockStyle.Fill;
         form.Controls.Add(grid);
         grid.DataSource = new DataView(table);
@@ -41,6 +41,78 @@ public class GridTests : IDisposable
         Assert.Equal(DataGridViewContentAlignment.MiddleRight, grid.Columns[4].DefaultCellStyle.Alignment);
         Assert.Equal(150, grid.Columns[0].Width);
         Assert.Equal(20 + 150 + 100 + 60 + 100 + 100, grid.gridWidth);
+        }
+
+    [Fact]
+    public void AdjustWidthFitsFormOrScalesColumns()
+        {
+        grid.Dock = DockStyle.None;
+        form.Show();
+        grid.AdjustWidth = 1;
+        grid.ColArray = new[] { "Opis|0|200|Opis", "Kod|1|100|Kod" };
+        Assert.Equal(320, grid.Width);
+        Assert.Equal(336, form.Width);
+        grid.Width = 170;
+        grid.AdjustWidth = 2;
+        grid.ColArray = grid.ColArray;
+        Assert.Equal(new[] { 100, 50 }, new[] { grid.Columns[0].Width, grid.Columns[1].Width });
+        }
+
+    [Fact]
+    public void StyleFromTableSizesColumnsByType()
+        {
+        form.Show();
+        grid.StyleFromTable();
+        Assert.Equal(table.Columns.Count, grid.Columns.Count);
+        Assert.IsType<DataGridViewTextBoxColumn>(grid.Columns["Opis"]);
+        Assert.Equal(270, grid.Columns["Opis"].Width);
+        Assert.IsType<DataGridViewComboBoxColumn>(grid.Columns[1]);
+        Assert.Equal(88, grid.Columns[1].Width);
+        Assert.IsType<DataGridViewCheckBoxColumn>(grid.Columns["Placeno"]);
+        Assert.IsType<DateColumn>(grid.Columns["DatRac"]);
+        Assert.Equal(90, grid.Columns["DatRac"].Width);
+        Assert.Equal(100, grid.Columns["ZaIznos"].Width);
+        Assert.Equal("N2", grid.Columns["ZaIznos"].DefaultCellStyle.Format);
+        Assert.Equal(DataGridViewContentAlignment.MiddleCenter, grid.Columns["Kod"].DefaultCellStyle.Alignment);
+        var stamp = Assert.IsType<DataGridViewTextBoxColumn>(grid.Columns["Stamp"]);
+        Assert.Equal(140, stamp.Width);
+        Assert.Equal(Const.StdDateFormat, stamp.DefaultCellStyle.Format);
+        }
+
+    [Fact]
+    public void SummaryRowShowsRunningTotals()
+        {
+        var panel = new Panel { Dock = DockStyle.Bottom };
+        form.Controls.Add(panel);
+        form.Show();
+        grid.ColArray = new[] { "Opis|0|150|Opis", "ZaIznos|2|100|Iznos|T" };
+        var view = (DataView)grid.DataSource;
+        grid.SumaryFieldFill(view);
+        Assert.Equal(new[] { 10.5, 15.0 }, new[] { (double)view[0]["SZaIznos"], (double)view[1]["SZaIznos"] });
+        Assert.Equal(250, grid.SumEditBox(panel));
+        var label = panel.Controls["Sumary"];
+        var sum = Assert.IsType<NumEdit>(panel.Controls["SZaIznos"]);
+        Assert.Equal(new[] { 70, 150, 100 }, new[] { label.Left, sum.Left, sum.Width });
+        Assert.Equal(10.5, sum.Value);
+        grid.CurrentCell = grid[0, 1];
+        Assert.Equal(15.0, sum.Value);
+        }
+
+    [Fact]
+    public void ArageSumaryMovesControlsUnderTheirColumns()
+        {
+        var panel = new Panel { Dock = DockStyle.Bottom };
+        var sum = new NumEdit { Name = "ZAIZNOS" };
+        var label = new Label();
+        panel.Controls.Add(sum);
+        panel.Controls.Add(label);
+        form.Controls.Add(panel);
+        form.Show();
+        table.Columns["ZaIznos"].ColumnName = "ZAIZNOS";
+        grid.ColArray = new[] { "Opis|0|150|Opis", "ZAIZNOS|2|100|Iznos|T" };
+        grid.Columns[0].Width = 120;
+        Assert.Equal(220, grid.ArageSumary(panel));
+        Assert.Equal(new[] { 120, 100, 40 }, new[] { sum.Left, sum.Width, label.Left });
         }
 
     [Fact]
