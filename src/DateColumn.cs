@@ -48,12 +48,14 @@ namespace Altetro
             initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
             {
             // Set the value of the editing control to the current cell value.
-            base.InitializeEditingControl(rowIndex, initialFormattedValue,
-                dataGridViewCellStyle);
+            // Mono's text box cell would replace this editor with its own, so the base is
+            // skipped there.
+            if (Type.GetType("Mono.Runtime") == null)
+                base.InitializeEditingControl(rowIndex, initialFormattedValue,
+                    dataGridViewCellStyle);
             GridEditing.DateEditingControl gcRef = DataGridView.EditingControl as GridEditing.DateEditingControl;
-            // DefaultNewRowValue is null, so unboxing it to DateTime throws; a DBNull cell value
-            // is not null and reaches the cast below, which also throws.
-            if (Value == null) gcRef.Value = (DateTime)DefaultNewRowValue;
+            // An empty cell (the new row, or DBNull) starts the editor at the current time.
+            if (!(Value is DateTime)) gcRef.Value = DateTime.Now;
             else gcRef.Value = (DateTime)Value;
             }
 
@@ -191,9 +193,9 @@ namespace GridEditing
             // Notify the DataGridView that the contents of the cell
             // have changed.
             valueChanged = true;
-            // Marks the cell dirty so the grid commits the value when the cell is left; this
-            // requires EditingControlDataGridView to be set first.
-            this.EditingControlDataGridView.NotifyCurrentCellDirty(true);
+            // Marks the cell dirty so the grid commits the value when the cell is left; Mono
+            // assigns the grid only after the editor is initialized.
+            if (this.EditingControlDataGridView != null) this.EditingControlDataGridView.NotifyCurrentCellDirty(true);
             base.OnTextChanged(eventargs);
             }
         #endregion

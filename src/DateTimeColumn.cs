@@ -50,11 +50,14 @@ namespace Altetro
             initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
             {
             // Set the value of the editing control to the current cell value.
-            base.InitializeEditingControl(rowIndex, initialFormattedValue,
-                dataGridViewCellStyle);
+            // Mono's text box cell would replace this editor with its own, so the base is
+            // skipped there.
+            if (Type.GetType("Mono.Runtime") == null)
+                base.InitializeEditingControl(rowIndex, initialFormattedValue,
+                    dataGridViewCellStyle);
             GridEditing.DateTimeEditingControl gcRef = DataGridView.EditingControl as GridEditing.DateTimeEditingControl;
-            // As in DateCell, unboxing the null default throws on an empty cell.
-            if (Value == null) gcRef.Value = (DateTime)DefaultNewRowValue;
+            // An empty cell (the new row, or DBNull) starts the editor at the current time.
+            if (!(Value is DateTime)) gcRef.Value = DateTime.Now;
             else gcRef.Value = (DateTime)Value;
             }
 
@@ -190,9 +193,8 @@ namespace GridEditing
             // Notify the DataGridView that the contents of the cell
             // have changed.
             valueChanged = true;
-            // The grid must be assigned before any text change, or this throws
-            // NullReferenceException.
-            this.EditingControlDataGridView.NotifyCurrentCellDirty(true);
+            // Mono assigns the grid only after the editor is initialized.
+            if (this.EditingControlDataGridView != null) this.EditingControlDataGridView.NotifyCurrentCellDirty(true);
             base.OnTextChanged(eventargs);
             }
         #endregion

@@ -116,6 +116,40 @@ public class GridTests : IDisposable
         }
 
     [Fact]
+    public void DateCellsEditIntoTheBoundRow()
+        {
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("hr-HR");
+        grid.ReadOnly = false;
+        grid.ColArray = new[] { "DatRac|1|100|Datum", "Opis|0|150|Opis" };
+        grid.Columns.Add(new DateTimeColumn { DataPropertyName = "Stamp", Width = 180 });
+        try
+            {
+            Ui.Run(form,
+                () => { grid.Focus(); grid.CurrentCell = grid[0, 0]; },
+                () => Ui.Key(form, "ctrl+a 0 1 period 0 2 period 2 0 2 5"),
+                () => Ui.Key(form, "Return"),
+                () => { grid.CurrentCell = grid[2, 0]; },
+                () => Ui.Key(form, "ctrl+a 0 3 period 0 4 period 2 0 2 5 space 1 0 colon 2 0 colon 3 0"),
+                () => Ui.Key(form, "Return"),
+                () =>
+                    {
+                    // An empty cell of the new row starts its editor at the current date
+                    grid.CurrentCell = grid[0, grid.NewRowIndex];
+                    Assert.Equal(DateTime.Today, ((DateEdit)grid.EditingControl).Value);
+                    grid.CurrentCell = grid[2, grid.NewRowIndex];
+                    Assert.Equal(DateTime.Today, ((DateTimeEdit)grid.EditingControl).Value.Date);
+                    });
+            }
+        finally
+            {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        Assert.Equal(new DateTime(2025, 2, 1), table.Rows[0]["DatRac"]);
+        Assert.Equal(new DateTime(2025, 4, 3, 10, 20, 30), table.Rows[0]["Stamp"]);
+        }
+
+    [Fact]
     public void KeysMoveAndReachColKeyDownFirst()
         {
         var button = new Button { Dock = DockStyle.Bottom };
