@@ -501,6 +501,17 @@ namespace Altetro
                 passedKey = null;
                 }
             }
+        /// <summary>
+        /// Under Mono a text cell's editor takes the focus and keeps Page Down for itself, so the
+        /// key is handed to the grid's own key handling here, as the other editors' keys are.
+        /// </summary>
+        protected override bool ProcessKeyPreview(ref Message m)
+            {
+            if (m.Msg == 0x100 && (Keys)(int)m.WParam == Keys.Next && ExitTo != null && !passing
+                && IsCurrentCellInEditMode && Type.GetType("Mono.Runtime") != null)
+                return ProcessDataGridViewKey(new KeyEventArgs(Keys.Next | ModifierKeys));
+            return base.ProcessKeyPreview(ref m);
+            }
         #endregion
         #region SumEditBox
         /// <summary>

@@ -172,7 +172,14 @@ public class GridTests : IDisposable
                 },
             () =>
                 {
+                // Page Down from a text cell's editor reached by Tab leaves for ExitTo
                 Assert.Equal(2, grid.CurrentCell.ColumnIndex);
+                Ui.Key(form, "Next");
+                },
+            () =>
+                {
+                Assert.True(button.Focused);
+                grid.Focus();
                 grid.ReadOnly = true;
                 grid.CurrentCell = grid[0, 1];
                 suppress = true;
@@ -193,7 +200,7 @@ public class GridTests : IDisposable
             () =>
                 {
                 Assert.True(button.Focused);
-                Assert.Equal(new[] { Keys.X, Keys.Return, Keys.Tab, Keys.Tab, Keys.Return, Keys.Return, Keys.Next }, keys.ToArray());
+                Assert.Equal(new[] { Keys.X, Keys.Return, Keys.Tab, Keys.Tab, Keys.Next, Keys.Return, Keys.Return, Keys.Next }, keys.ToArray());
                 });
         }
     }

@@ -15,10 +15,13 @@ static class Ui
         var timer = new Timer { Interval = 150 };
         timer.Tick += (s, e) =>
             {
+            // The next step waits a full interval after this one, so that keys typed here are handled first.
+            timer.Stop();
             try
                 {
                 if (queue.Count == 0) form.Close();
                 else queue.Dequeue()();
+                timer.Start();
                 }
             catch (Exception ex)
                 {
