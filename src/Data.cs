@@ -35,7 +35,12 @@ namespace Altetro
             VARCHAR,
             BLOB,
             TIMESTAMP,
-            BOOLEAN
+            BOOLEAN,
+            // Names that the domains use for the same types
+            INT = INTEGER,
+            SINT = SMALLINT,
+            NCHAR = CHAR,
+            NVARCHAR = VARCHAR
             }
         /// <summary>
         /// This method is distingveshing char(xx) and varchar(yy)
@@ -63,8 +68,9 @@ namespace Altetro
                 string stype = ftype;
                 int x = ftype.IndexOf(':');
                 // Text from the first ':' on is extra data; only the part before it names the
-                // type.
+                // type, and a number right after the ':' is the length, as in "NCHAR:20".
                 if (x > -1) stype = ftype.Substring(0, x); // cutoff after :
+                if (x > -1 && ushort.TryParse(ftype.Substring(x + 1), out ushort len)) val = len.ToString();
                 // Check fieldlenght char(10)
                 x = stype.IndexOf('(');
                 if (x > -1)
@@ -118,7 +124,7 @@ namespace Altetro
                         break;
                     case myFieldType.VARCHAR:
                         col.MaxLength = Convert.ToUInt16(val);
-                        col.DefaultValue = ":";
+                        col.DefaultValue = def;
                         break;
                     case myFieldType.BLOB:
                         col.DataType = typeof(byte[]);

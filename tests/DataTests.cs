@@ -47,6 +47,15 @@ public class DataTests
         }
 
     [Fact]
+    public void DomainsGiveTypesAndLengths()
+        {
+        var table = new DataTable();
+        Data.AddTableColumns(table, new[] { "Korisnik |vcKorisnik", "Valuta |vcOznVal", "Tablica |vcOznTablice", "Pib |niPibDavatelja", "Kanal |niSifraKanaldavatelj" });
+        Assert.Equal(new[] { 20, 3, 3 }, new[] { table.Columns["Korisnik"].MaxLength, table.Columns["Valuta"].MaxLength, table.Columns["Tablica"].MaxLength });
+        Assert.Equal(new[] { typeof(int), typeof(short) }, new[] { table.Columns["Pib"].DataType, table.Columns["Kanal"].DataType });
+        }
+
+    [Fact]
     public void ItemsHasTypedColumns()
         {
         var items = new Items();
