@@ -79,9 +79,7 @@ namespace Altetro
             if (key == Keys.Next && ExitTo != null)
                 {
                 ExitTo.Focus();
-                // This reads CurrentCell with no null check, unlike the matching branch in
-                // ProcessDataGridViewKey.
-                this.CurrentCell.Selected = false;
+                if (this.CurrentCell != null) this.CurrentCell.Selected = false;
                 return true;
                 }
             return base.ProcessDialogKey(keyData);
@@ -586,15 +584,15 @@ namespace Altetro
 
                         double prethodni = 0;
                         if (i > 0) prethodni = Convert.ToDouble(View[i - 1][key]);
-                        View[i][key] = prethodni + Convert.ToDouble(View[i][BindName]);
+                        // A null value adds nothing to the running total.
+                        View[i][key] = prethodni + (View[i][BindName] is DBNull ? 0 : Convert.ToDouble(View[i][BindName]));
                         }
                     }
                 }
             }
         /// <summary>
         /// Moves existing panel controls under their columns after widths change. Names are matched
-        /// case-insensitively on the upper-cased name, so the definition's bind names must be upper
-        /// case.
+        /// case-insensitively on the "S"-prefixed bind name that SumEditBox gives them.
         /// </summary>
         public int ArageSumary(Panel Sumary)
             {
@@ -608,16 +606,15 @@ namespace Altetro
                 string[] Elem = polje.Split('|');
                 foreach (Control c in Sumary.Controls)
                     {
-                    if (c.Name.ToUpper() == Elem[0].TrimStart())
+                    if (c.Name.ToUpper() == ("S" + Elem[0].Trim()).ToUpper())
                         {
                         c.Left = w;
                         c.Width = cw;
                         if (first)
                             {
                             first = false;
-                            // Assumes Controls[1] is the summary label; this depends on the order
-                            // the controls were added to the panel.
-                            Sumary.Controls[1].Left = w - 80;
+                            // SumEditBox adds the summary label first.
+                            Sumary.Controls[0].Left = w - 80;
                             }
                         }
                     }

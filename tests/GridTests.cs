@@ -85,10 +85,11 @@ public class GridTests : IDisposable
         var panel = new Panel { Dock = DockStyle.Bottom };
         form.Controls.Add(panel);
         form.Show();
+        table.Rows.Add("Treći", (short)0, false, DateTime.Today, DBNull.Value, 0.0, "C", DateTime.Now);
         grid.ColArray = new[] { "Opis|0|150|Opis", "ZaIznos|2|100|Iznos|T" };
         var view = (DataView)grid.DataSource;
         grid.SumaryFieldFill(view);
-        Assert.Equal(new[] { 10.5, 15.0 }, new[] { (double)view[0]["SZaIznos"], (double)view[1]["SZaIznos"] });
+        Assert.Equal(new[] { 10.5, 15.0, 15.0 }, new[] { (double)view[0]["SZaIznos"], (double)view[1]["SZaIznos"], (double)view[2]["SZaIznos"] });
         Assert.Equal(250, grid.SumEditBox(panel));
         var label = panel.Controls["Sumary"];
         var sum = Assert.IsType<NumEdit>(panel.Controls["SZaIznos"]);
@@ -96,23 +97,10 @@ public class GridTests : IDisposable
         Assert.Equal(10.5, sum.Value);
         grid.CurrentCell = grid[0, 1];
         Assert.Equal(15.0, sum.Value);
-        }
-
-    [Fact]
-    public void ArageSumaryMovesControlsUnderTheirColumns()
-        {
-        var panel = new Panel { Dock = DockStyle.Bottom };
-        var sum = new NumEdit { Name = "ZAIZNOS" };
-        var label = new Label();
-        panel.Controls.Add(sum);
-        panel.Controls.Add(label);
-        form.Controls.Add(panel);
-        form.Show();
-        table.Columns["ZaIznos"].ColumnName = "ZAIZNOS";
-        grid.ColArray = new[] { "Opis|0|150|Opis", "ZAIZNOS|2|100|Iznos|T" };
+        // After a width change ArageSumary moves the label and the sum under their column
         grid.Columns[0].Width = 120;
         Assert.Equal(220, grid.ArageSumary(panel));
-        Assert.Equal(new[] { 120, 100, 40 }, new[] { sum.Left, sum.Width, label.Left });
+        Assert.Equal(new[] { 40, 120, 100 }, new[] { label.Left, sum.Left, sum.Width });
         }
 
     [Fact]
