@@ -231,6 +231,7 @@ namespace Altetro
                 }
                 string s = stavka.Element(this.cbc + a.d.쬎()).Value.Replace(a.d.쫋(), a.d.쪻());
                 row[a.d.쫦()] = Convert.ToDouble(s);
+                row.EndEdit();
             }
         }
 
@@ -341,8 +342,9 @@ namespace Altetro
         {
             XNamespace ds = a.d.쬣();
             byte[] bytes = null;
-            XElement xelement = XMLin.Element(this.nsMojEr + a.d.쬗()).Element(this.nsMojEr + a.d.쬁()).Element(this.nsMojEr + a.d.쬘()).Element(this.nsDokument + a.d.쬃()).Element(this.cac + a.d.쪴()).Element(ds + a.d.쫊());
-            // A missing attachment element leaves bytes null, which clears pdfPath below.
+            XElement xelement = XMLin.Element(this.nsMojEr + a.d.쬗()).Element(this.nsMojEr + a.d.쬁()).Element(this.nsMojEr + a.d.쬘())?.Element(this.nsDokument + a.d.쬃())?.Element(this.cac + a.d.쪴())?.Element(ds + a.d.쫊());
+            // A missing attachment, or a missing element around it, leaves bytes null, which clears
+            // pdfPath below.
             if (xelement != null)
                 bytes = Convert.FromBase64String(xelement.Value);
             if (bytes == null)
