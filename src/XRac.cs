@@ -258,8 +258,10 @@ namespace Altetro
             xRac.Iznos = Udf.NumPointSep(drv["ZaIznos"]);
             xRac.PrtDatum = dateTime1.ToString("dd.MM.yy.");
             xRac.PrtValuta = dateTime2.ToString("dd.MM.yy.");
-            // The group separator in the format is a space, so 1234.5 prints as "1 234.50".
-            xRac.PrtIznos = Convert.ToDouble(drv["ZaIznos"]).ToString("### ##0.00");
+            // The group separator is a space, so 1234567.5 prints as "1 234 567.50".
+            var nf = (System.Globalization.NumberFormatInfo)System.Globalization.CultureInfo.CurrentCulture.NumberFormat.Clone();
+            nf.NumberGroupSeparator = " ";
+            xRac.PrtIznos = Convert.ToDouble(drv["ZaIznos"]).ToString("#,##0.00", nf);
         }
     }
 }
