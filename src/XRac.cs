@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Globalization;
 
 namespace Altetro
 {
@@ -259,7 +260,7 @@ namespace Altetro
             xRac.PrtDatum = dateTime1.ToString("dd.MM.yy.");
             xRac.PrtValuta = dateTime2.ToString("dd.MM.yy.");
             // The group separator is a space, so 1234567.5 prints as "1 234 567.50".
-            var nf = (System.Globalization.NumberFormatInfo)System.Globalization.CultureInfo.CurrentCulture.NumberFormat.Clone();
+            var nf = (NumberFormatInfo)CultureInfo.CurrentCulture.NumberFormat.Clone();
             nf.NumberGroupSeparator = " ";
             xRac.PrtIznos = Convert.ToDouble(drv["ZaIznos"]).ToString("#,##0.00", nf);
         }
