@@ -53,7 +53,7 @@ namespace Altetro
             set
             {
                 // Setting an equal value raises no event.
-                if (!(value != this.naziv))
+                if (value == this.naziv)
                     return;
                 this.naziv = value;
                 // An empty property name tells listeners that all properties may have changed, so
@@ -70,7 +70,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.ulica))
+                if (value == this.ulica)
                     return;
                 this.ulica = value;
                 this.OnPropertyChanged("");
@@ -85,7 +85,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.posta))
+                if (value == this.posta)
                     return;
                 this.posta = value;
                 this.OnPropertyChanged("");
@@ -100,7 +100,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.grad))
+                if (value == this.grad)
                     return;
                 this.grad = value;
                 this.OnPropertyChanged("");
@@ -115,7 +115,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.oib))
+                if (value == this.oib)
                     return;
                 this.oib = value;
                 this.OnPropertyChanged("");
@@ -130,7 +130,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.broj))
+                if (value == this.broj)
                     return;
                 this.broj = value;
                 this.OnPropertyChanged("");
@@ -145,7 +145,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.datum))
+                if (value == this.datum)
                     return;
                 this.datum = value;
                 this.OnPropertyChanged("");
@@ -160,7 +160,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.valuta))
+                if (value == this.valuta)
                     return;
                 this.valuta = value;
                 this.OnPropertyChanged("");
@@ -175,7 +175,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.iznos))
+                if (value == this.iznos)
                     return;
                 this.iznos = value;
                 this.OnPropertyChanged("");
@@ -190,7 +190,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.mod))
+                if (value == this.mod)
                     return;
                 this.mod = value;
                 this.OnPropertyChanged("");
@@ -205,7 +205,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.pob))
+                if (value == this.pob)
                     return;
                 this.pob = value;
                 this.OnPropertyChanged("");
@@ -220,7 +220,7 @@ namespace Altetro
             }
             set
             {
-                if (!(value != this.koment))
+                if (value == this.koment)
                     return;
                 this.koment = value;
                 this.OnPropertyChanged("");
@@ -250,15 +250,15 @@ namespace Altetro
         /// </summary>
         public void ConpleteField(ref XRac xRac, DataRowView drv)
         {
-            DateTime dateTime1 = Convert.ToDateTime(drv["DatRac"]);
-            DateTime dateTime2 = Convert.ToDateTime(drv["ZaDatRac"]);
+            DateTime datRac = Convert.ToDateTime(drv["DatRac"]);
+            DateTime zaDatRac = Convert.ToDateTime(drv["ZaDatRac"]);
             xRac.Opis = drv["Opis"].ToString().Trim();
-            xRac.Datum = dateTime1.ToString("dd.MM.yyyy.");
-            xRac.Vrijeme = dateTime1.ToString("H:mm:ss");
-            xRac.Valuta = dateTime2.ToString("dd.MM.yyyy.");
+            xRac.Datum = datRac.ToString("dd.MM.yyyy.");
+            xRac.Vrijeme = datRac.ToString("H:mm:ss");
+            xRac.Valuta = zaDatRac.ToString("dd.MM.yyyy.");
             xRac.Iznos = Udf.NumPointSep(drv["ZaIznos"]);
-            xRac.PrtDatum = dateTime1.ToString("dd.MM.yy.");
-            xRac.PrtValuta = dateTime2.ToString("dd.MM.yy.");
+            xRac.PrtDatum = datRac.ToString("dd.MM.yy.");
+            xRac.PrtValuta = zaDatRac.ToString("dd.MM.yy.");
             // The group separator is a space, so 1234567.5 prints as "1 234 567.50".
             var nf = (NumberFormatInfo)CultureInfo.CurrentCulture.NumberFormat.Clone();
             nf.NumberGroupSeparator = " ";
