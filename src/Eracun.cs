@@ -101,12 +101,12 @@ namespace Altetro
 
         public void FinaXmlRacun(XDocument xDoc, XRac xRac, DataView Racline, DataView Porez)
         {
-            XElement xelement = xDoc.Element(this.nsRacun + a.d.쫺());
-            xRac.Oib = xelement.Element(this.cac + a.d.쫨()).Element(this.cac + a.d.쫷()).Element(this.cbc + a.d.쫈()).Value;
-            xRac.Broj = xelement.Element(this.cbc + a.d.쫧()).Value;
-            xRac.Datum = xelement.Element(this.cbc + a.d.쫟()).Value;
-            xRac.Valuta = xelement.Element(this.cbc + a.d.쫄()).Value;
-            string napomena = this.GetValue(xelement.Element(this.cbc + a.d.쫏()), "");
+            XElement racun = xDoc.Element(this.nsRacun + a.d.쫺());
+            xRac.Oib = racun.Element(this.cac + a.d.쫨()).Element(this.cac + a.d.쫷()).Element(this.cbc + a.d.쫈()).Value;
+            xRac.Broj = racun.Element(this.cbc + a.d.쫧()).Value;
+            xRac.Datum = racun.Element(this.cbc + a.d.쫟()).Value;
+            xRac.Valuta = racun.Element(this.cbc + a.d.쫄()).Value;
+            string napomena = this.GetValue(racun.Element(this.cbc + a.d.쫏()), "");
             // The comment field holds at most 100 characters; a longer note is cut to its first
             // 100, and a missing note gives an empty comment.
             if (napomena.Length < 100)
@@ -116,10 +116,10 @@ namespace Altetro
             // Order matters: ReadLines sets Opis from the first line, and ReadPayment sets Opis
             // before it, so the first invoice line overwrites a payment description if both are
             // present.
-            this.ReadPayment(xelement, xRac);
-            this.ReadParty(xelement, xRac);
-            this.ReadLines(xelement, Racline);
-            this.ReadTaxes(xelement, Porez);
+            this.ReadPayment(racun, xRac);
+            this.ReadParty(racun, xRac);
+            this.ReadLines(racun, Racline);
+            this.ReadTaxes(racun, Porez);
             this.SavePdfFina(xDoc);
         }
 
@@ -135,9 +135,8 @@ namespace Altetro
         {
             if (Os == null)
                 return rez;
-            XElement xelement = Sub;
-            if (xelement != null)
-                return xelement.Value;
+            if (Sub != null)
+                return Sub.Value;
             return rez;
         }
 
@@ -148,13 +147,13 @@ namespace Altetro
             try
             {
                 XElement Racun = Tag.Element(this.cac + a.d.쫢());
-                string str = this.GetValue(Racun.Element(this.cbc + a.d.쫸()), a.d.쬓());
+                string poziv = this.GetValue(Racun.Element(this.cbc + a.d.쫸()), a.d.쬓());
                 // The payment reference is split by position: the first four characters go to Mod
                 // and everything from index 5 on goes to Pob, so the character at index 4 is
                 // dropped. A value shorter than five characters throws, which the catch below
                 // turns into a message.
-                MyData.Mod = str.Substring(0, 4);
-                MyData.Pob = str.Substring(5);
+                MyData.Mod = poziv.Substring(0, 4);
+                MyData.Pob = poziv.Substring(5);
                 MyData.Iban = Racun.Element(this.cac + a.d.쪿()).Element(this.cbc + a.d.쫧()).Value;
                 if (Racun.Element(this.cbc + a.d.쫁()) != null)
                     MyData.Opis = Racun.Element(this.cbc + a.d.쫁()).Value;
@@ -176,12 +175,12 @@ namespace Altetro
         {
             try
             {
-                XElement xelement = Tag.Element(this.cac + a.d.쫨()).Element(this.cac + a.d.쫷());
-                MyData.Naziv = xelement.Element(this.cac + a.d.쪼()).Element(this.cbc + a.d.쫌()).Value;
-                MyData.Ulica = xelement.Element(this.cac + a.d.쬙()).Element(this.cbc + a.d.쫤()).Value;
-                MyData.Posta = xelement.Element(this.cac + a.d.쬙()).Element(this.cbc + a.d.쬢()).Value;
-                MyData.Grad = xelement.Element(this.cac + a.d.쬙()).Element(this.cbc + a.d.쬋()).Value;
-                MyData.Drzava = xelement.Element(this.cac + a.d.쬙()).Element(this.cac + a.d.쫞()).Element(this.cbc + a.d.쪵()).Value;
+                XElement party = Tag.Element(this.cac + a.d.쫨()).Element(this.cac + a.d.쫷());
+                MyData.Naziv = party.Element(this.cac + a.d.쪼()).Element(this.cbc + a.d.쫌()).Value;
+                MyData.Ulica = party.Element(this.cac + a.d.쬙()).Element(this.cbc + a.d.쫤()).Value;
+                MyData.Posta = party.Element(this.cac + a.d.쬙()).Element(this.cbc + a.d.쬢()).Value;
+                MyData.Grad = party.Element(this.cac + a.d.쬙()).Element(this.cbc + a.d.쬋()).Value;
+                MyData.Drzava = party.Element(this.cac + a.d.쬙()).Element(this.cac + a.d.쫞()).Element(this.cbc + a.d.쪵()).Value;
             }
             catch
             {
@@ -193,7 +192,7 @@ namespace Altetro
         {
             foreach (XElement stavka in Tag.Elements(this.cac + a.d.쫵()))
             {
-                XElement xelement1 = stavka.Element(this.cac + a.d.쫬());
+                XElement artikl = stavka.Element(this.cac + a.d.쫬());
                 DataRowView row = DVline.AddNew();
                 row[a.d.쬥()] = Convert.ToInt16(this.GetValue(stavka.Element(this.cbc + a.d.쫧()), ""));
                 XElement xelement2 = stavka.Element(this.cac + a.d.쫬()).Element(this.cac + a.d.쫑());
@@ -202,13 +201,13 @@ namespace Altetro
                 XElement xelement3 = stavka.Element(this.cac + a.d.쫬()).Element(this.cac + a.d.쫽());
                 if (xelement3 != null)
                     row[a.d.쬜()] = xelement3.Element(this.cbc + a.d.쫧()).Value;
-                row[a.d.쫉()] = xelement1.Element(this.cbc + a.d.쬧()).Value;
-                XElement xelement4 = stavka.Element(this.cbc + a.d.쫣());
-                string jedinica = xelement4.Attribute(a.d.쫩()).Value;
+                row[a.d.쫉()] = artikl.Element(this.cbc + a.d.쬧()).Value;
+                XElement kolicina = stavka.Element(this.cbc + a.d.쫣());
+                string jedinica = kolicina.Attribute(a.d.쫩()).Value;
                 // The unit code from the XML is looked up by value, not by key; an unknown code
                 // gives a null key, so the column gets null.
                 row[a.d.쬡()] = this.jediniceMjere.FirstOrDefault(par => par.Value == jedinica).Key;
-                row[a.d.쫳()] = Convert.ToDouble(xelement4.Value.Replace(a.d.쫋(), a.d.쪻()));
+                row[a.d.쫳()] = Convert.ToDouble(kolicina.Value.Replace(a.d.쫋(), a.d.쪻()));
                 // Only the first row added to the view sets the record's description; this relies
                 // on the view being empty before the loop, otherwise no line sets it.
                 if (DVline.Count == 1)
@@ -229,8 +228,7 @@ namespace Altetro
                     if (xelement9 != null)
                         row[a.d.쫜()] = Convert.ToDouble(xelement9.Value.Replace(a.d.쫋(), a.d.쪻())) * 100.0;
                 }
-                string s = stavka.Element(this.cbc + a.d.쬎()).Value.Replace(a.d.쫋(), a.d.쪻());
-                row[a.d.쫦()] = Convert.ToDouble(s);
+                row[a.d.쫦()] = Convert.ToDouble(stavka.Element(this.cbc + a.d.쬎()).Value.Replace(a.d.쫋(), a.d.쪻()));
                 row.EndEdit();
             }
         }
@@ -239,23 +237,23 @@ namespace Altetro
         {
             // Every subtotal overwrites the amounts of its matched row; a second subtotal with the
             // same code replaces the first.
-            foreach (XElement xelement in Tag.Element(this.cac + a.d.쫮()).Elements(this.cac + a.d.쬖()))
+            foreach (XElement subtotal in Tag.Element(this.cac + a.d.쫮()).Elements(this.cac + a.d.쬖()))
             {
-                string s1 = xelement.Element(this.cbc + a.d.쪸()).Value.Replace(a.d.쫋(), a.d.쪻());
-                string s2 = xelement.Element(this.cbc + a.d.쫹()).Value.Replace(a.d.쫋(), a.d.쪻());
-                string PoreznaSifra = xelement.Element(this.cac + a.d.쪱()).Element(this.cbc + a.d.쫧()).Value;
-                double num1 = Convert.ToDouble(xelement.Element(this.cac + a.d.쪱()).Element(this.cbc + a.d.쬍()).Value.Replace(a.d.쫋(), a.d.쪻()));
+                string s1 = subtotal.Element(this.cbc + a.d.쪸()).Value.Replace(a.d.쫋(), a.d.쪻());
+                string s2 = subtotal.Element(this.cbc + a.d.쫹()).Value.Replace(a.d.쫋(), a.d.쪻());
+                string PoreznaSifra = subtotal.Element(this.cac + a.d.쪱()).Element(this.cbc + a.d.쫧()).Value;
+                double stopa = Convert.ToDouble(subtotal.Element(this.cac + a.d.쪱()).Element(this.cbc + a.d.쬍()).Value.Replace(a.d.쫋(), a.d.쪻()));
                 // The filter selects the matching tax row; for one code the rate (25, 13 or 5)
                 // narrows it further, and any other rate leaves the extra part empty.
                 Porez.RowFilter = a.d.쫆() + PoreznaSifra + a.d.쫡();
                 if (PoreznaSifra == a.d.쫿())
                 {
                     string str = "";
-                    if (num1 == 25.0)
+                    if (stopa == 25.0)
                         str = a.d.쬀();
-                    if (num1 == 13.0)
+                    if (stopa == 13.0)
                         str = a.d.쬦();
-                    if (num1 == 5.0)
+                    if (stopa == 5.0)
                         str = a.d.쬏();
                     Porez.RowFilter = a.d.쫆() + PoreznaSifra + a.d.쪺() + str + a.d.쫡();
                 }
@@ -271,19 +269,19 @@ namespace Altetro
 
         private void SavePdfFina(XDocument XMLin)
         {
-            XElement xelement2 = XMLin.Element(this.nsRacun + a.d.쫺()).Element(this.cac + a.d.쫐());
+            XElement prilog = XMLin.Element(this.nsRacun + a.d.쫺()).Element(this.cac + a.d.쫐());
             // With no attachment the path is cleared, so callers can tell that no PDF was saved.
-            if (xelement2 == null)
+            if (prilog == null)
             {
                 this.pdfPath = null;
                 return;
             }
-            byte[] bytes = Convert.FromBase64String(xelement2.Element(this.cac + a.d.쪴()).Element(this.cbc + a.d.쫊()).Value);
-            string str = Directory.GetCurrentDirectory();
-            this.pdfPath = str + a.d.쬒() + this.xRac.Broj + a.d.쬆();
+            byte[] bytes = Convert.FromBase64String(prilog.Element(this.cac + a.d.쪴()).Element(this.cbc + a.d.쫊()).Value);
+            string dir = Directory.GetCurrentDirectory();
+            this.pdfPath = dir + a.d.쬒() + this.xRac.Broj + a.d.쬆();
             // The file name comes from the invoice number, so the path is kept only if it stays in
             // the target folder; otherwise no file is written and pdfPath is null.
-            if (!StaysInFolder(this.pdfPath, str + a.d.쬒() + a.d.쬆()))
+            if (!StaysInFolder(this.pdfPath, dir + a.d.쬒() + a.d.쬆()))
             {
                 this.pdfPath = null;
                 return;
@@ -295,28 +293,28 @@ namespace Altetro
         {
             // The first two characters of the identifier are dropped before it is stored as Oib.
             xRac.Oib = xDoc.Element(this.nsMojEr + a.d.쬗()).Element(this.nsMojEr + a.d.쪶()).Element(this.nsMojEr + a.d.쫗()).Value.Substring(2);
-            XElement xelement1 = xDoc.Element(this.nsMojEr + a.d.쬗()).Element(this.nsMojEr + a.d.쬁()).Element(this.nsMojEr + a.d.쫥()).Element(this.nsRacun + a.d.쫺());
-            xRac.Broj = xelement1.Element(this.cbc + a.d.쫧()).Value;
-            xRac.Datum = xelement1.Element(this.cbc + a.d.쫟()).Value;
-            string xml = this.GetValue(xelement1.Element(this.cbc + a.d.쫏()), "");
-            if (xml.Length < 100)
-                xRac.Koment = xml;
+            XElement racun = xDoc.Element(this.nsMojEr + a.d.쬗()).Element(this.nsMojEr + a.d.쬁()).Element(this.nsMojEr + a.d.쫥()).Element(this.nsRacun + a.d.쫺());
+            xRac.Broj = racun.Element(this.cbc + a.d.쫧()).Value;
+            xRac.Datum = racun.Element(this.cbc + a.d.쫟()).Value;
+            string napomena = this.GetValue(racun.Element(this.cbc + a.d.쫏()), "");
+            if (napomena.Length < 100)
+                xRac.Koment = napomena;
             else
-                xRac.Koment = xml.Substring(0, 100);
+                xRac.Koment = napomena.Substring(0, 100);
             // Unlike the other reader, a payment failure here stops the import after the message:
             // party, lines, taxes and PDF are skipped.
             try
             {
-                this.ReadPaymentMojEr(xelement1, xRac);
+                this.ReadPaymentMojEr(racun, xRac);
             }
             catch
             {
                 Javi.Poruka(2, a.d.쫱());
                 return;
             }
-            this.ReadParty(xelement1, xRac);
-            this.ReadLines(xelement1, Racline);
-            this.ReadTaxes(xelement1, Porez);
+            this.ReadParty(racun, xRac);
+            this.ReadLines(racun, Racline);
+            this.ReadTaxes(racun, Porez);
             this.SavePdfMojEr(xDoc);
         }
 
@@ -328,9 +326,9 @@ namespace Altetro
             XElement Racun = Tag.Element(this.cac + a.d.쫢());
             MyData.Valuta = Racun.Element(this.cbc + a.d.쬑()).Value;
             MyData.Mod = this.GetValue(Racun.Element(this.cbc + a.d.쫸()), a.d.쬓());
-            XElement xelement = Racun.Element(this.cbc + a.d.쬅());
-            if (xelement != null)
-                MyData.Pob = xelement.Value;
+            XElement pob = Racun.Element(this.cbc + a.d.쬅());
+            if (pob != null)
+                MyData.Pob = pob.Value;
             MyData.Iban = Racun.Element(this.cac + a.d.쪿()).Element(this.cbc + a.d.쫧()).Value;
             MyData.Opis = Racun.Element(this.cbc + a.d.쫁()).Value;
             MyData.Porez = Tag.Element(this.cac + a.d.쫮()).Element(this.cbc + a.d.쫹()).Value;
@@ -342,11 +340,11 @@ namespace Altetro
         {
             XNamespace ds = a.d.쬣();
             byte[] bytes = null;
-            XElement xelement = XMLin.Element(this.nsMojEr + a.d.쬗()).Element(this.nsMojEr + a.d.쬁()).Element(this.nsMojEr + a.d.쬘())?.Element(this.nsDokument + a.d.쬃())?.Element(this.cac + a.d.쪴())?.Element(ds + a.d.쫊());
+            XElement prilog = XMLin.Element(this.nsMojEr + a.d.쬗()).Element(this.nsMojEr + a.d.쬁()).Element(this.nsMojEr + a.d.쬘())?.Element(this.nsDokument + a.d.쬃())?.Element(this.cac + a.d.쪴())?.Element(ds + a.d.쫊());
             // A missing attachment, or a missing element around it, leaves bytes null, which clears
             // pdfPath below.
-            if (xelement != null)
-                bytes = Convert.FromBase64String(xelement.Value);
+            if (prilog != null)
+                bytes = Convert.FromBase64String(prilog.Value);
             if (bytes == null)
             {
                 this.pdfPath = null;
