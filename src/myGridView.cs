@@ -179,7 +179,7 @@ namespace Altetro
             this.SuspendLayout();
             // DataSource must be a DataView; any other binding source makes this cast throw.
             DataView dv = (DataView)DataSource;
-            dt = (DataTable)dv.Table; // DefiniraTable of DataView elements
+            dt = dv.Table; // DefiniraTable of DataView elements
             Columns.Clear();
             // The 20-pixel starting width leaves room for the row-header area; AddColumn then adds
             // each column's width to it.
@@ -327,7 +327,7 @@ namespace Altetro
         public void StyleFromTable()
             {
             DataView dv = (DataView)DataSource;
-            dt = (DataTable)dv.Table; // Define Table of DataView elements
+            dt = dv.Table; // Define Table of DataView elements
             Columns.Clear();
             gridWidth = 20; // Back column width
             for (int i = 0; i < dt.Columns.Count; i++)
@@ -414,15 +414,11 @@ namespace Altetro
             // with gridWidth 1020 gives a ratio of 600/1000 = 0.6, so a 200-pixel column becomes
             // 120.
             double ratio = (double)(this.Width - 20) / (gridWidth - 20);
-            int hi = 0;
             foreach (DataGridViewColumn column in this.Columns)
                 {
-                // Convert.ToInt16 rounds and throws above 32767; the total in hi is computed but
-                // never read.
-                column.Width = (int)Convert.ToInt16(column.Width * ratio);
-                hi = hi + column.Width;
+                // Convert.ToInt16 rounds and throws above 32767.
+                column.Width = Convert.ToInt16(column.Width * ratio);
                 }
-            return;
             }
         /// <summary>
         /// Set Adjust control Width
