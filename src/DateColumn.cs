@@ -64,13 +64,13 @@ namespace Altetro
         /// </summary>
         public override Type EditType
             {
-            // Return the type of the editing contol that CalendarCell uses.
+            // Return the type of the editing contol that DateCell uses.
             get { return typeof(GridEditing.DateEditingControl); }
             }
 
         public override Type ValueType
             {
-            // Return the type of the value that CalendarCell contains.
+            // Return the type of the value that DateCell contains.
             get { return typeof(DateTime); }
             }
 
@@ -146,7 +146,7 @@ namespace GridEditing
 
         public bool EditingControlWantsInputKey(Keys key, bool dataGridViewWantsInputKey)
             {
-            // Let the DateTimePicker handle the keys listed.
+            // Let the editor handle the keys listed.
             if ((key & Keys.KeyCode) == Keys.Delete) return true;
             return !dataGridViewWantsInputKey;
             }

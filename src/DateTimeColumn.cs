@@ -28,7 +28,7 @@ namespace Altetro
                 }
             set
                 {
-                // Ensure that the cell used for the template is a DateCell.
+                // Ensure that the cell used for the template is a DateTimeCell.
                 if (value != null && !value.GetType().IsAssignableFrom(typeof(DateTimeCell)))
                     {
                     throw new InvalidCastException("Must be a DateCell");
@@ -63,13 +63,13 @@ namespace Altetro
 
         public override Type EditType
             {
-            // Return the type of the editing contol that CalendarCell uses.
+            // Return the type of the editing contol that DateTimeCell uses.
             get { return typeof(GridEditing.DateTimeEditingControl); }
             }
 
         public override Type ValueType
             {
-            // Return the type of the value that CalendarCell contains.
+            // Return the type of the value that DateTimeCell contains.
             get { return typeof(DateTime); }
             }
 
@@ -146,7 +146,7 @@ namespace GridEditing
 
         public bool EditingControlWantsInputKey(Keys key, bool dataGridViewWantsInputKey)
             {
-            // Let the DateTimePicker handle the keys listed.
+            // Let the editor handle the keys listed.
             if ((key & Keys.KeyCode) == Keys.Delete) return true;
             return !dataGridViewWantsInputKey;
             }
